@@ -39,6 +39,10 @@ namespace WiFiOTA
                     {
                         LanguageMethod = "Auto";
                     }
+                    else
+                    {
+                        LanguageMethod = "Manual";
+                    }
                 }
                 else if (node1.Item(i).Name == "Language")
                 {
@@ -46,8 +50,8 @@ namespace WiFiOTA
                 }
                 else if (node1.Item(i).Name == "Reg-AppKey")
                 {
-                    // Elements are read in order and the last wins. An AutoDetectLanguage "Yes"
-                    // after Reg-AppKey switches back to Auto.
+                    // Elements are read in order and the last wins. An AutoDetectLanguage after
+                    // Reg-AppKey switches back to Auto ("Yes") or to the Language element.
                     LanguageMethod = "ReadFromRegistry";
                     RegKeyForLang = node1.Item(i).InnerText;
                 }
@@ -123,6 +127,7 @@ namespace WiFiOTA
 
             if(key1 != null)
                 number = (string)key1.GetValue("Language");
+            key1?.Close();
             
             if (number == "1034")
                 number = "es-ES";

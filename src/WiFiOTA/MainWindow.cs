@@ -185,6 +185,7 @@ public partial class MainWindow : Window
 			CheckSum.Foreground = Brushes.Red;
 			MessageBox.Show(FindResource("CHECK_SUM_ERROR").ToString() + " (" + FindResource("ERROR").ToString() + ":11)", FindResource("ERROR").ToString(), MessageBoxButton.OK, MessageBoxImage.Exclamation);
 			Close();
+			return;
 		}
 		InitComboBoxPage();
 		InitComboBoxLanguage();
@@ -279,7 +280,11 @@ public partial class MainWindow : Window
 		Page_Info.Visibility = Visibility.Hidden;
 		Msg_UpdateState.Text = "";
 		Page_UpdateFW.Visibility = Visibility.Visible;
-		OTAUpdate_StartUpdate();
+		if (!OTAUpdate_StartUpdate())
+		{
+			UpdateState(OTAUPDATE_STATE_ERROR);
+			return;
+		}
 		m_bUpdateInProgress = true;
 	}
 
@@ -572,6 +577,14 @@ public partial class MainWindow : Window
 				{
 					text = "Auto";
 				}
+				else
+				{
+					text = "Manual";
+				}
+			}
+			else if (childNodes.Item(i).Name == "Language")
+			{
+				DefLangXaml.Text = childNodes.Item(i).InnerText;
 			}
 			else if (childNodes.Item(i).Name == "Reg-AppKey")
 			{
@@ -648,6 +661,7 @@ public partial class MainWindow : Window
 						result = true;
 					}
 				}
+				registryKey.Close();
 			}
 		}
 		return result;
@@ -661,6 +675,7 @@ public partial class MainWindow : Window
 		if (registryKey != null)
 		{
 			text = (string)registryKey.GetValue("Language");
+			registryKey.Close();
 		}
 		if (text == "1034")
 		{

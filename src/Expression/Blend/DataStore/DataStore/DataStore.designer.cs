@@ -40,8 +40,14 @@ namespace Expression.Blend.DataStore.DataStore
                 if ( Application.GetResourceStream( resourceLocater ) != null )
                 {
                     DataStoreGlobalStorage.Singleton.Loading = true;
-                    Application.LoadComponent( this, resourceLocater );
-                    DataStoreGlobalStorage.Singleton.Loading = false;
+                    try
+                    {
+                        Application.LoadComponent( this, resourceLocater );
+                    }
+                    finally
+                    {
+                        DataStoreGlobalStorage.Singleton.Loading = false;
+                    }
 
                     DataStoreGlobalStorage.Singleton.Register( this );
                 }

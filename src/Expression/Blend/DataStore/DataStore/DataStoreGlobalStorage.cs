@@ -33,9 +33,9 @@ namespace Expression.Blend.DataStore.DataStore
         {
             foreach ( WeakReference wref in registrar )
             {
-                if ( wref.IsAlive )
+                DataStore ds = (DataStore)wref.Target;
+                if ( ds != null )
                 {
-                    DataStore ds = (DataStore)wref.Target;
                     ds.FirePropertyChanged( property );
                 }
             }
