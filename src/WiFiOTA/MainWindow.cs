@@ -20,7 +20,7 @@ namespace WiFiOTA;
 
 public partial class MainWindow : Window
 {
-	private OTAUpdateDLL_DeviceInfo[] gDeviceInfo = new OTAUpdateDLL_DeviceInfo[10];
+	private OTAUpdateDLL_DeviceInfo[] gDeviceInfo = new OTAUpdateDLL_DeviceInfo[MAX_DEVICE_INFO];
 
 	private string[] szState = new string[4] { "(Not Connected)", "(Connected)", "(Asleep)", "(Disconnecting)" };
 
@@ -154,8 +154,8 @@ public partial class MainWindow : Window
 		Btn_Pair.Visibility = Visibility.Hidden;
 		Btn_Next.Visibility = Visibility.Hidden;
 		Btn_Cancel.Visibility = Visibility.Hidden;
-		Progress.Minimum = 0.0;
-		Progress.Maximum = 1000.0;
+		Progress.Minimum = OTA_UPDATE_PROGRESS_MIN;
+		Progress.Maximum = OTA_UPDATE_PROGRESS_MAX;
 	}
 
 	private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -292,16 +292,16 @@ public partial class MainWindow : Window
 	{
 		switch (msg)
 		{
-		case 1025:
+		case Win32Consts.BRASATIA_MESSAGE:
 			switch ((int)wParam)
 			{
-			case 4:
+			case DEV_PROGRESS_CHANGE:
 				UpdateProgress((int)lParam);
 				break;
-			case 5:
+			case DEV_UPDATE_STATE_CHANGE:
 				UpdateState((uint)(int)lParam);
 				break;
-			case 1:
+			case DEV_CHANGE:
 				UpdateDevice();
 				break;
 			}
@@ -313,9 +313,9 @@ public partial class MainWindow : Window
 
 	private void UpdateProgress(int dwPos)
 	{
-		if (dwPos == -1 || dwPos == -2)
+		if (dwPos == OTA_UPDATE_PROGRESS_MARQUEE_ON || dwPos == OTA_UPDATE_PROGRESS_MARQUEE_OFF)
 		{
-			if (dwPos == -1)
+			if (dwPos == OTA_UPDATE_PROGRESS_MARQUEE_ON)
 			{
 				Progress.IsIndeterminate = true;
 			}
@@ -324,7 +324,7 @@ public partial class MainWindow : Window
 				Progress.IsIndeterminate = false;
 			}
 		}
-		if (0 <= dwPos && dwPos <= 1000)
+		if (OTA_UPDATE_PROGRESS_MIN <= dwPos && dwPos <= OTA_UPDATE_PROGRESS_MAX)
 		{
 			Progress.Value = dwPos;
 		}
@@ -334,13 +334,13 @@ public partial class MainWindow : Window
 	{
 		switch (dwNewState)
 		{
-		case 11u:
+		case OTAUPDATE_STATE_ABORTED:
 			m_bUpdateInProgress = false;
 			ShowErrorMsg(OTAUpdate_GetLastError());
 			Page_UpdateFW.Visibility = Visibility.Hidden;
 			Page_Fail.Visibility = Visibility.Visible;
 			break;
-		case 1u:
+		case OTAUPDATE_STATE_IDLE:
 			if (m_bUpdateInProgress)
 			{
 				m_bUpdateInProgress = false;
@@ -348,7 +348,7 @@ public partial class MainWindow : Window
 				Page_Success.Visibility = Visibility.Visible;
 			}
 			break;
-		case 7u:
+		case OTAUPDATE_STATE_ERROR:
 			m_bUpdateInProgress = false;
 			ShowErrorMsg(OTAUpdate_GetLastError());
 			Page_UpdateFW.Visibility = Visibility.Hidden;
