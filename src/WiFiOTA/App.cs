@@ -122,12 +122,11 @@ namespace WiFiOTA
 
             string number = "1033";
 
-            RegistryKey key = Registry.LocalMachine;
-            RegistryKey key1 = key.OpenSubKey(reg);
+            RegistryKey key = Registry.LocalMachine.OpenSubKey(reg);
 
-            if(key1 != null)
-                number = (string)key1.GetValue("Language");
-            key1?.Close();
+            if(key != null)
+                number = (string)key.GetValue("Language");
+            key?.Close();
             
             if (number == "1034")
                 number = "es-ES";

@@ -181,7 +181,7 @@ public partial class MainWindow : Window
 		}
 		else
 		{
-			CheckSum.Text = $"0x{num:X4}".ToString();
+			CheckSum.Text = $"0x{num:X4}";
 			CheckSum.Foreground = Brushes.Red;
 			MessageBox.Show(FindResource("CHECK_SUM_ERROR").ToString() + " (" + FindResource("ERROR").ToString() + ":11)", FindResource("ERROR").ToString(), MessageBoxButton.OK, MessageBoxImage.Exclamation);
 			Close();
@@ -232,12 +232,12 @@ public partial class MainWindow : Window
 			{
 				if (ComboBox_Lang_xaml.SelectedValue.ToString() == cultureInfo.Name)
 				{
-					text = $"-lang:0x{cultureInfo.LCID:X4}".ToString();
+					text = $"-lang:0x{cultureInfo.LCID:X4}";
 					break;
 				}
 			}
 		}
-		string text2 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData).ToString() + "\\" + ProgramDataFolder.Text + "\\WiFiPair.exe";
+		string text2 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + ProgramDataFolder.Text + "\\WiFiPair.exe";
 		if (File.Exists(text2))
 		{
 			Process.Start(text2, text);
@@ -509,8 +509,7 @@ public partial class MainWindow : Window
 		{
 			Text_DeviceName.Text = gDeviceInfo[DeviceList.SelectedIndex].szDeviceName;
 			string szFirmwareVersion = gDeviceInfo[DeviceList.SelectedIndex].szFirmwareVersion;
-			char[] separator = new char[1] { '_' };
-			Text_DeviceVerFW.Text = szFirmwareVersion.Split(separator).GetValue(0).ToString();
+			Text_DeviceVerFW.Text = szFirmwareVersion.Split('_')[0];
 			Text_DeviceMacAddr.Text = gDeviceInfo[DeviceList.SelectedIndex].szMacAddr;
 			OTAUpdate_SelectDeviceEx(gDeviceInfo[DeviceList.SelectedIndex].MacAddr);
 			if (OTAUpdate_CheckMinimumVersionSupport(MinimumVersionSupport.Text))
@@ -539,8 +538,7 @@ public partial class MainWindow : Window
 				continue;
 			}
 			string text = $"{i:00}:";
-			ListBox deviceSupportList = DeviceSupportList;
-			deviceSupportList.Items.Add(text + DecodeString(xmlNode.InnerText));
+			DeviceSupportList.Items.Add(text + DecodeString(xmlNode.InnerText));
 			if (DecodeString(xmlNode.InnerText).IndexOf(PidVid.Text) >= 0)
 			{
 				result = true;
@@ -648,14 +646,13 @@ public partial class MainWindow : Window
 		string text = "N/A";
 		if (reg != null)
 		{
-			RegistryKey registryKey = Registry.LocalMachine;
-			registryKey = registryKey.OpenSubKey(reg);
+			RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(reg);
 			if (registryKey != null)
 			{
 				text = (string)registryKey.GetValue("Install DiR");
 				if (text != "N/A" && text != null)
 				{
-					string text2 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData).ToString() + "\\" + ProgramDataFolder.Text + "\\WiFiPair.exe";
+					string text2 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + ProgramDataFolder.Text + "\\WiFiPair.exe";
 					if (File.Exists(text2))
 					{
 						result = true;
@@ -670,8 +667,7 @@ public partial class MainWindow : Window
 	public string LoadLangForHP(string reg)
 	{
 		string text = "1033";
-		RegistryKey registryKey = Registry.LocalMachine;
-		registryKey = registryKey.OpenSubKey(reg);
+		RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(reg);
 		if (registryKey != null)
 		{
 			text = (string)registryKey.GetValue("Language");
@@ -702,7 +698,6 @@ public partial class MainWindow : Window
 
 	private void OnSelectLanguage(object sender, SelectionChangedEventArgs e)
 	{
-		bool flag = false;
 		ResourceDictionary resourceDictionary = null;
 		if (ComboBox_Lang_xaml.SelectedValue != null)
 		{
@@ -742,8 +737,7 @@ public partial class MainWindow : Window
 		{
 			Msg2.Text = FindResource("PAGE_SEARCH_MSG2_NO_DRIVER").ToString();
 			Msg4.Text = FindResource("PAGE_SEARCH_MSG4_NO_DRIVER").ToString();
-			flag = OTAUpdate_IsOzmoDriverInstalled();
-			if (flag)
+			if (OTAUpdate_IsOzmoDriverInstalled())
 			{
 				Btn_Pair.Visibility = Visibility.Hidden;
 				Btn_Next.Visibility = Visibility.Visible;
@@ -820,8 +814,7 @@ public partial class MainWindow : Window
 				}
 				xmlDocument.Save("Param.xml");
 				string text2 = $"{num:00}:";
-				ListBox deviceSupportList = DeviceSupportList;
-				deviceSupportList.Items.Add(text2 + text);
+				DeviceSupportList.Items.Add(text2 + text);
 			}
 			DeviceName.Text = "";
 			VID.Text = "";
@@ -860,8 +853,8 @@ public partial class MainWindow : Window
 		byte[] rgbKey = Encoding.UTF8.GetBytes("KEY_8CHR");
 		byte[] rgbIV = Encoding.UTF8.GetBytes("IV__8CHR");
 		byte[] bytes = Encoding.UTF8.GetBytes(EnString);
-		DESCryptoServiceProvider dESCryptoServiceProvider = new DESCryptoServiceProvider();
-		ICryptoTransform encryptor = dESCryptoServiceProvider.CreateEncryptor(rgbKey, rgbIV);
+		DESCryptoServiceProvider des = new DESCryptoServiceProvider();
+		ICryptoTransform encryptor = des.CreateEncryptor(rgbKey, rgbIV);
 		byte[] array = encryptor.TransformFinalBlock(bytes, 0, bytes.Length);
 		return Convert.ToBase64String(array);
 	}
@@ -871,8 +864,8 @@ public partial class MainWindow : Window
 		byte[] rgbKey = Encoding.UTF8.GetBytes("KEY_8CHR");
 		byte[] rgbIV = Encoding.UTF8.GetBytes("IV__8CHR");
 		byte[] inputBuffer = Convert.FromBase64String(DeString);
-		DESCryptoServiceProvider dESCryptoServiceProvider = new DESCryptoServiceProvider();
-		ICryptoTransform decryptor = dESCryptoServiceProvider.CreateDecryptor(rgbKey, rgbIV);
+		DESCryptoServiceProvider des = new DESCryptoServiceProvider();
+		ICryptoTransform decryptor = des.CreateDecryptor(rgbKey, rgbIV);
 		byte[] bytes = decryptor.TransformFinalBlock(inputBuffer, 0, inputBuffer.Length);
 		return Encoding.UTF8.GetString(bytes);
 	}
