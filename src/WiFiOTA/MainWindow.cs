@@ -373,36 +373,36 @@ public partial class MainWindow : Window
 	{
 		bool flag = false;
 		int iPDListCount = 0;
-		StringBuilder stringBuilder = new StringBuilder(256);
-		StringBuilder stringBuilder2 = new StringBuilder(256);
-		StringBuilder stringBuilder3 = new StringBuilder(256);
-		StringBuilder stringBuilder4 = new StringBuilder(64);
-		StringBuilder stringBuilder5 = new StringBuilder(64);
-		StringBuilder stringBuilder6 = new StringBuilder(64);
-		StringBuilder stringBuilder7 = new StringBuilder(6);
+		StringBuilder deviceName = new StringBuilder(256);
+		StringBuilder serialNumber = new StringBuilder(256);
+		StringBuilder firmwareVersion = new StringBuilder(256);
+		StringBuilder appVersion = new StringBuilder(64);
+		StringBuilder chipID = new StringBuilder(64);
+		StringBuilder macAddrText = new StringBuilder(64);
+		StringBuilder macAddr = new StringBuilder(6);
 		DeviceList.Items.Clear();
 		m_dwDeviceCount = 0u;
 		while (true)
 		{
-			stringBuilder.Length = 0;
-			stringBuilder2.Length = 0;
-			stringBuilder3.Length = 0;
-			stringBuilder5.Length = 0;
-			stringBuilder6.Length = 0;
-			stringBuilder7.Length = 0;
+			deviceName.Length = 0;
+			serialNumber.Length = 0;
+			firmwareVersion.Length = 0;
+			chipID.Length = 0;
+			macAddrText.Length = 0;
+			macAddr.Length = 0;
 			uint state = 0u;
-			flag = OTAUpdate_GetDeviceListEx(ref iPDListCount, ref m_dwDeviceCount, stringBuilder, stringBuilder2, stringBuilder3, stringBuilder4, stringBuilder5, stringBuilder6, stringBuilder7, ref state);
-			if (!flag || stringBuilder.Length == 0)
+			flag = OTAUpdate_GetDeviceListEx(ref iPDListCount, ref m_dwDeviceCount, deviceName, serialNumber, firmwareVersion, appVersion, chipID, macAddrText, macAddr, ref state);
+			if (!flag || deviceName.Length == 0)
 			{
 				break;
 			}
-			gDeviceInfo[m_dwDeviceCount - 1].szDeviceName = stringBuilder.ToString();
-			gDeviceInfo[m_dwDeviceCount - 1].szSerialNumber = stringBuilder2.ToString();
-			gDeviceInfo[m_dwDeviceCount - 1].szFirmwareVersion = stringBuilder3.ToString();
-			gDeviceInfo[m_dwDeviceCount - 1].szAppVersion = stringBuilder4.ToString();
-			gDeviceInfo[m_dwDeviceCount - 1].szChipID = stringBuilder5.ToString();
-			gDeviceInfo[m_dwDeviceCount - 1].szMacAddr = stringBuilder6.ToString();
-			gDeviceInfo[m_dwDeviceCount - 1].MacAddr = stringBuilder7.ToString();
+			gDeviceInfo[m_dwDeviceCount - 1].szDeviceName = deviceName.ToString();
+			gDeviceInfo[m_dwDeviceCount - 1].szSerialNumber = serialNumber.ToString();
+			gDeviceInfo[m_dwDeviceCount - 1].szFirmwareVersion = firmwareVersion.ToString();
+			gDeviceInfo[m_dwDeviceCount - 1].szAppVersion = appVersion.ToString();
+			gDeviceInfo[m_dwDeviceCount - 1].szChipID = chipID.ToString();
+			gDeviceInfo[m_dwDeviceCount - 1].szMacAddr = macAddrText.ToString();
+			gDeviceInfo[m_dwDeviceCount - 1].MacAddr = macAddr.ToString();
 			gDeviceInfo[m_dwDeviceCount - 1].state = state;
 			if (gDeviceInfo[m_dwDeviceCount - 1].szAppVersion == PidVid.Text)
 			{
@@ -418,18 +418,18 @@ public partial class MainWindow : Window
 				if ((OTAUpdate_CheckVersion() || NoCheckVersionFW.IsChecked == true) && szState[gDeviceInfo[m_dwDeviceCount - 1].state] == "(Connected)" && OTAUpdate_CheckMinimumVersionSupport(MinimumVersionSupport.Text))
 				{
 					gDeviceInfo[m_dwDeviceCount - 1].bCanUpdate = true;
-					DeviceList.Items.Add("-> " + stringBuilder.ToString() + szState[state]);
+					DeviceList.Items.Add("-> " + deviceName.ToString() + szState[state]);
 				}
 				else
 				{
 					gDeviceInfo[m_dwDeviceCount - 1].bCanUpdate = false;
-					DeviceList.Items.Add("@  " + stringBuilder.ToString() + szState[state]);
+					DeviceList.Items.Add("@  " + deviceName.ToString() + szState[state]);
 				}
 			}
 			else
 			{
 				gDeviceInfo[m_dwDeviceCount - 1].bCanUpdate = false;
-				DeviceList.Items.Add("   " + stringBuilder.ToString() + szState[state]);
+				DeviceList.Items.Add("   " + deviceName.ToString() + szState[state]);
 			}
 		}
 		SearchDeviceForUpdate();
