@@ -173,15 +173,15 @@ public partial class MainWindow : Window
 		string fileName = Environment.CurrentDirectory + "\\" + FirmwareFileName.Text;
 		OTAUpdate_LoadFile(fileName);
 		m_sFileVersionFW = OTAUpdate_GetFileFirmwareVersion();
-		ushort num = OTAUpdate_GetCalculatedChecksum();
+		ushort checksum = OTAUpdate_GetCalculatedChecksum();
 		FirmwareVersion.Text = m_sFileVersionFW;
-		if (num == Convert.ToUInt16(CheckSum.Text, 16))
+		if (checksum == Convert.ToUInt16(CheckSum.Text, 16))
 		{
 			OTAUpdate_SetParentWindow(new WindowInteropHelper(this).Handle);
 		}
 		else
 		{
-			CheckSum.Text = $"0x{num:X4}";
+			CheckSum.Text = $"0x{checksum:X4}";
 			CheckSum.Foreground = Brushes.Red;
 			MessageBox.Show(FindResource("CHECK_SUM_ERROR").ToString() + " (" + FindResource("ERROR").ToString() + ":11)", FindResource("ERROR").ToString(), MessageBoxButton.OK, MessageBoxImage.Exclamation);
 			Close();
@@ -220,10 +220,10 @@ public partial class MainWindow : Window
 
 	private void OnCallWiFiPair(object sender, RoutedEventArgs e)
 	{
-		string text = "-lang:0x0409";
+		string langArgument = "-lang:0x0409";
 		if (ComboBox_Lang_xaml.SelectedValue.ToString() == "sv")
 		{
-			text = "-lang:0x041D";
+			langArgument = "-lang:0x041D";
 		}
 		else
 		{
@@ -232,15 +232,15 @@ public partial class MainWindow : Window
 			{
 				if (ComboBox_Lang_xaml.SelectedValue.ToString() == cultureInfo.Name)
 				{
-					text = $"-lang:0x{cultureInfo.LCID:X4}";
+					langArgument = $"-lang:0x{cultureInfo.LCID:X4}";
 					break;
 				}
 			}
 		}
-		string text2 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + ProgramDataFolder.Text + "\\WiFiPair.exe";
-		if (File.Exists(text2))
+		string pairPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + ProgramDataFolder.Text + "\\WiFiPair.exe";
+		if (File.Exists(pairPath))
 		{
-			Process.Start(text2, text);
+			Process.Start(pairPath, langArgument);
 		}
 	}
 
@@ -808,9 +808,9 @@ public partial class MainWindow : Window
 				else
 				{
 					xmlElement = xmlDocument.CreateElement("Data" + num);
-					XmlNode xmlNode2 = xmlDocument.GetElementsByTagName("Param")[0];
+					XmlNode paramNode = xmlDocument.GetElementsByTagName("Param")[0];
 					xmlElement.InnerText = EncodeString(text);
-					xmlNode2.AppendChild(xmlElement);
+					paramNode.AppendChild(xmlElement);
 				}
 				xmlDocument.Save("Param.xml");
 				string text2 = $"{num:00}:";
