@@ -32,10 +32,10 @@ namespace WiFiOTA
 
             for (i = 0; i < xmlDoc.DocumentElement.ChildNodes.Count; i = i + 1)
             {
-                XmlNodeList node1 = xmlDoc.DocumentElement.ChildNodes;
-                if (node1.Item(i).Name == "AutoDetectLanguage")
+                XmlNodeList nodes = xmlDoc.DocumentElement.ChildNodes;
+                if (nodes.Item(i).Name == "AutoDetectLanguage")
                 {
-                    if (node1.Item(i).InnerText == "Yes")
+                    if (nodes.Item(i).InnerText == "Yes")
                     {
                         LanguageMethod = "Auto";
                     }
@@ -44,16 +44,16 @@ namespace WiFiOTA
                         LanguageMethod = "Manual";
                     }
                 }
-                else if (node1.Item(i).Name == "Language")
+                else if (nodes.Item(i).Name == "Language")
                 {
-                    Language = node1.Item(i).InnerText;
+                    Language = nodes.Item(i).InnerText;
                 }
-                else if (node1.Item(i).Name == "Reg-AppKey")
+                else if (nodes.Item(i).Name == "Reg-AppKey")
                 {
                     // Elements are read in order and the last wins. An AutoDetectLanguage after
                     // Reg-AppKey switches back to Auto ("Yes") or to the Language element.
                     LanguageMethod = "ReadFromRegistry";
-                    RegKeyForLang = node1.Item(i).InnerText;
+                    RegKeyForLang = nodes.Item(i).InnerText;
                 }
 
             }

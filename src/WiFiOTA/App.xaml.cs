@@ -12,7 +12,7 @@ namespace WiFiOTA
     public partial class App : Application
     {
 
-        #region Single Uniqe Instance
+        #region Single Unique Instance
 
         private Mutex _instanceMutex = null;
 
@@ -41,7 +41,7 @@ namespace WiFiOTA
         }
 
 
-        #endregion Single Uniqe Instance
+        #endregion Single Unique Instance
 
     }
 }
